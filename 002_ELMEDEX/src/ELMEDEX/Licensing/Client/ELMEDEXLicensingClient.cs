@@ -1,0 +1,457 @@
+using System;
+using System.Runtime.InteropServices;
+using ELMEDEX.Licensing.Client.Properties;
+using ELMEDEX.Licensing.Local.Server.Infrastructure;
+using MiteNia;
+
+namespace ELMEDEX.Licensing.Client
+{
+	[ClassInterface(ClassInterfaceType.AutoDispatch)]
+	[ComVisible(true)]
+	[ComDefaultInterface(typeof(IWKELicensingClient))]
+	[Guid("7ABF769B-8F01-4254-BA07-F3600EFF84C0")]
+	public class ELMEDEXLicensingClient : IWKELicensingClient
+	{
+		private bool loggedIn;
+
+		private ELMEDEXLicensingClient.ResultCode lastError;
+
+		private string clientName;
+
+		private string host;
+
+		private int port;
+
+		private int revision;
+
+		/// <summary>
+		/// Numeric codes the COM caller passes as Ope, so existing values must not change.
+		/// </summary>
+		private enum Operation
+		{
+			OPEN = 1,
+			GETVERSION = 2,
+			GETLASTERROR = 3,
+			GETLICENSE = 4,
+			ADDUSER = 5,
+			DELUSER = 6,
+			TEST = 7,
+			BUSY = 8
+		}
+
+		/// <summary>
+		/// Member order fixes the integer codes reported by GETLASTERROR and expected from the
+		/// server's GetLastError.
+		/// </summary>
+		private enum ResultCode
+		{
+			L_OK,
+			L_LoginError,
+			LServerNotFound,
+			LOperationNotFound,
+			LLicenseNotFoud,
+			LPingError,
+			LNoAddUser,
+			LVersionError,
+			LNoDelUser,
+			LException,
+			LErrorFormato
+		}
+
+		private struct ConnectionInfo
+		{
+			public int Port;
+
+			public int Flags;
+		}
+
+		private struct LoginRequest
+		{
+			public string clientNameValue;
+
+			public string encryptedUser;
+
+			public string encryptedPassword;
+		}
+
+		private struct ServerEndpoint
+		{
+			public string Host;
+
+			public int Port;
+
+			public int Revision;
+		}
+
+		private struct VersionRequest
+		{
+			public string clientNameQuery;
+
+			public string version;
+		}
+
+		private struct ResultResponse
+		{
+			public int ResultCode;
+		}
+
+		private struct LicenseRequest
+		{
+			public string clientNameLicense;
+
+			public string licenseData;
+
+			public int licenseDays;
+		}
+
+		private struct UserRequest
+		{
+			public string userName;
+		}
+
+		public ELMEDEXLicensingClient()
+		{
+		}
+
+		private bool GetLicenseServer(string sLicencia, out string sServidor, out int iPuerto)
+		{
+			// Without a successful OPEN this returns false with port 0 and L_LoginError.
+			if (!this.loggedIn)
+			{
+				this.lastError = ELMEDEXLicensingClient.ResultCode.L_LoginError;
+				iPuerto = 0;
+				sServidor = StringTable.ad(-836590880);
+				return false;
+			}
+			this.LogC(string.Format(StringTable.ad(-836590869), this.clientName, sLicencia));
+			bool result;
+			try
+			{
+				string value = this.GetLicensingService().GetValue(this.clientName, sLicencia);
+				// A reply is valid only as exactly two fields. For example, "srv01;8085" gives
+				// sServidor "srv01" and iPuerto 8085. If Convert.ToInt32 throws on the port, the
+				// catch below turns it into LException.
+				string[] array = value.Split(new char[]
+				{
+					';'
+				});
+				if (array.GetLength(0) == 2)
+				{
+					sServidor = array[0];
+					iPuerto = Convert.ToInt32(array[1]);
+					this.LogC(string.Format(StringTable.ad(-836590939), sServidor.ToString(), iPuerto.ToString()));
+					result = true;
+				}
+				else
+				{
+					this.LogC(StringTable.ad(-836590964) + value);
+					this.lastError = ELMEDEXLicensingClient.ResultCode.LErrorFormato;
+					iPuerto = 0;
+					sServidor = StringTable.ad(-836590880);
+					result = false;
+				}
+			}
+			catch (Exception sException)
+			{
+				this.LogError(StringTable.ad(-836590980), sException);
+				this.lastError = ELMEDEXLicensingClient.ResultCode.LException;
+				iPuerto = 0;
+				sServidor = StringTable.ad(-836590880);
+				result = false;
+			}
+			return result;
+		}
+
+		private string GetVersion(string sLicencia)
+		{
+			if (!this.loggedIn)
+			{
+				this.lastError = ELMEDEXLicensingClient.ResultCode.L_LoginError;
+				return string.Empty;
+			}
+			this.LogC(string.Format(StringTable.ad(-836591027), this.clientName, sLicencia));
+			string result;
+			try
+			{
+				string version = this.GetLicensingService().GetVersion(this.clientName, sLicencia);
+				this.LogC(StringTable.ad(-836591044) + version);
+				result = version;
+			}
+			catch (Exception sException)
+			{
+				this.LogError(StringTable.ad(-836591087), sException);
+				this.lastError = ELMEDEXLicensingClient.ResultCode.LException;
+				result = string.Empty;
+			}
+			return result;
+		}
+
+		private bool Login(string Server, string Login, string Pass)
+		{
+			// Cleared before trying, so a failed or throwing login leaves the client logged out.
+			this.loggedIn = false;
+			try
+			{
+				// The name is stored even when the login later fails.
+				this.clientName = Server;
+				this.LogC(StringTable.ad(-836591123));
+				// Both credentials pass through EncriptarString before being sent.
+				string eUser = MiteNia.ELMEDEXCommonLibrary.EncriptarString(Login);
+				string ePass = MiteNia.ELMEDEXCommonLibrary.EncriptarString(Pass);
+				this.loggedIn = this.GetLicensingService().Login(eUser, ePass);
+				this.LogC(string.Format(StringTable.ad(-836591139), this.loggedIn.ToString()));
+			}
+			catch (Exception sException)
+			{
+				this.LogError(StringTable.ad(-836591186), sException);
+			}
+			if (!this.loggedIn)
+			{
+				this.lastError = ELMEDEXLicensingClient.ResultCode.L_LoginError;
+			}
+			return this.loggedIn;
+		}
+
+		private bool AddUser(string sLicencia)
+		{
+			// When not logged in this returns false without touching lastError, so it stays L_OK.
+			if (!this.loggedIn)
+			{
+				return false;
+			}
+			bool result;
+			try
+			{
+				// The seat is tied to domain, user and machine. DelUser builds the same identity
+				// to release it.
+				string userName = Environment.UserDomainName + StringTable.ad(-836591231) + Environment.UserName;
+				string machineName = Environment.MachineName;
+				this.LogC(string.Format(StringTable.ad(-836591223), userName, machineName, sLicencia.ToString()));
+				bool flag = this.GetLicensingService().AddUser(this.clientName, sLicencia, userName, machineName);
+				if (flag)
+				{
+					result = true;
+				}
+				else
+				{
+					// When the server refuses, its own error code is cast straight into
+					// ResultCode, so both sides must keep the same numbering.
+					this.lastError = (ELMEDEXLicensingClient.ResultCode)this.GetLicensingService().GetLastError();
+					this.LogC(string.Format(StringTable.ad(-836591265), this.lastError.ToString()));
+					result = false;
+				}
+			}
+			catch (Exception sException)
+			{
+				this.LogError(StringTable.ad(-836591304), sException);
+				this.lastError = ELMEDEXLicensingClient.ResultCode.LNoAddUser;
+				result = false;
+			}
+			return result;
+		}
+
+		private bool DelUser(string sLicencia)
+		{
+			// When not logged in this returns false without touching lastError, so it stays L_OK.
+			if (!this.loggedIn)
+			{
+				return false;
+			}
+			bool result;
+			try
+			{
+				string userName = Environment.UserDomainName + StringTable.ad(-836591231) + Environment.UserName;
+				string machineName = Environment.MachineName;
+				this.LogC(string.Format(StringTable.ad(-836591334), userName, machineName, sLicencia.ToString()));
+				bool flag = this.GetLicensingService().DelUser(this.clientName, sLicencia, userName, machineName);
+				if (flag)
+				{
+					result = true;
+				}
+				else
+				{
+					this.lastError = (ELMEDEXLicensingClient.ResultCode)this.GetLicensingService().GetLastError();
+					this.LogC(string.Format(StringTable.ad(-836591456), this.lastError.ToString()));
+					result = false;
+				}
+			}
+			catch (Exception sException)
+			{
+				this.LogError(StringTable.ad(-836591460), sException);
+				this.lastError = ELMEDEXLicensingClient.ResultCode.LNoDelUser;
+				result = false;
+			}
+			return result;
+		}
+
+		private bool TestServer()
+		{
+			bool result = false;
+			// -1 means no revision is known, and it stays that way when the test fails or throws.
+			this.revision = -1;
+			try
+			{
+				this.LogC(StringTable.ad(-836591518));
+				string str = this.GetLicensingService().Test();
+				string[] array = str.Split(new char[]
+				{
+					';'
+				});
+				// The reply is split on ';'. Only the first field is compared, and the second is
+				// parsed as the revision only on a match.
+				if (array[0] == StringTable.ad(-836591545))
+				{
+					this.revision = Convert.ToInt32(array[1]);
+					result = true;
+					this.LogC(StringTable.ad(-836591536));
+				}
+				else
+				{
+					this.LogC(StringTable.ad(-836591584));
+					// A failed test clears the endpoint, so later service calls use an empty host
+					// and port -1 until TEST is called again.
+					this.host = string.Empty;
+					this.port = -1;
+				}
+			}
+			catch (Exception sException)
+			{
+				this.LogError(StringTable.ad(-836591599), sException);
+			}
+			if (!result)
+			{
+				this.lastError = ELMEDEXLicensingClient.ResultCode.LServerNotFound;
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// COM entry point. Ope selects the operation. Struct must point to unmanaged memory laid
+		/// out as the struct that operation reads, and any results are written back into that same
+		/// block.
+		/// </summary>
+		public bool ExecuteLicenseOperation(int Ope, IntPtr Struct)
+		{
+			// Every call starts from L_OK, so lastError reflects only what happened during this
+			// call.
+			this.lastError = ELMEDEXLicensingClient.ResultCode.L_OK;
+			ELMEDEXLicensingClient.Operation operation = (ELMEDEXLicensingClient.Operation)Ope;
+			switch (operation)
+			{
+			case ELMEDEXLicensingClient.Operation.OPEN:
+			{
+				ELMEDEXLicensingClient.LoginRequest structure = (ELMEDEXLicensingClient.LoginRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.LoginRequest));
+				return this.Login(structure.clientNameValue, structure.encryptedUser, structure.encryptedPassword);
+			}
+			case ELMEDEXLicensingClient.Operation.GETVERSION:
+			{
+				ELMEDEXLicensingClient.VersionRequest structure2 = (ELMEDEXLicensingClient.VersionRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.VersionRequest));
+				structure2.version = this.GetVersion(structure2.clientNameQuery);
+				if (structure2.version.Length == 0)
+				{
+					this.lastError = ELMEDEXLicensingClient.ResultCode.LVersionError;
+					return false;
+				}
+				// Written back only on success. An empty version leaves the caller's block
+				// untouched.
+				Marshal.StructureToPtr(structure2, Struct, false);
+				return true;
+			}
+			case ELMEDEXLicensingClient.Operation.GETLICENSE:
+			{
+				ELMEDEXLicensingClient.LicenseRequest structure3 = (ELMEDEXLicensingClient.LicenseRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.LicenseRequest));
+				// The server name lands in licenseData and the port in licenseDays. The struct is
+				// written back even when the lookup fails, and then holds port 0 and the fallback
+				// server string.
+				this.GetLicenseServer(structure3.clientNameLicense, out structure3.licenseData, out structure3.licenseDays);
+				Marshal.StructureToPtr(structure3, Struct, false);
+				break;
+			}
+			case ELMEDEXLicensingClient.Operation.GETLASTERROR:
+			{
+				ELMEDEXLicensingClient.ResultResponse structure4 = (ELMEDEXLicensingClient.ResultResponse)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.ResultResponse));
+				structure4.ResultCode = (int)this.lastError;
+				Marshal.StructureToPtr(structure4, Struct, false);
+				break;
+			}
+			case ELMEDEXLicensingClient.Operation.ADDUSER:
+			// BUSY is handled exactly like ADDUSER and takes a seat for the current user.
+			case ELMEDEXLicensingClient.Operation.BUSY:
+			{
+				ELMEDEXLicensingClient.UserRequest structure5 = (ELMEDEXLicensingClient.UserRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.UserRequest));
+				return this.AddUser(structure5.userName);
+			}
+			case ELMEDEXLicensingClient.Operation.DELUSER:
+			{
+				ELMEDEXLicensingClient.UserRequest structure6 = (ELMEDEXLicensingClient.UserRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.UserRequest));
+				return this.DelUser(structure6.userName);
+			}
+			case ELMEDEXLicensingClient.Operation.TEST:
+			{
+				ELMEDEXLicensingClient.ServerEndpoint structure7 = (ELMEDEXLicensingClient.ServerEndpoint)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.ServerEndpoint));
+				this.host = structure7.Host;
+				this.port = structure7.Port;
+				bool result = this.TestServer();
+				if (result)
+				{
+					structure7.Revision = this.revision;
+				}
+				// Written back whatever the outcome, but Revision changes only when the test
+				// succeeds.
+				Marshal.StructureToPtr(structure7, Struct, false);
+				return result;
+			}
+			default:
+				this.lastError = ELMEDEXLicensingClient.ResultCode.LOperationNotFound;
+				return false;
+			}
+			return true;
+		}
+
+		private IWKELicensing GetLicensingService()
+		{
+			string text = StringTable.ad(-836587549);
+			// Either of these two host values is replaced by this machine's name.
+			if (this.host == StringTable.ad(-836587530) || this.host == StringTable.ad(-836590835))
+			{
+				text += Environment.MachineName;
+			}
+			else
+			{
+				text += this.host;
+			}
+			text = text + StringTable.ad(-836590261) + this.port.ToString();
+			text += StringTable.ad(-836587522);
+			// Activator.GetObject only builds a remoting proxy. Nothing is contacted until a
+			// method is called, so connection failures surface in the callers' catch blocks.
+			return (IWKELicensing)Activator.GetObject(typeof(IWKELicensing), text);
+		}
+
+		public void LogC(string entry)
+		{
+			// Writes only when logging is on and a log file name is set.
+			if (Settings.Default.Log && Settings.Default.FicLog.Length > 0)
+			{
+				MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836587569), Settings.Default.FicLog, entry);
+			}
+		}
+
+		private void LogError(string entry, Exception e)
+		{
+			string text = entry;
+			if (e != null)
+			{
+				text = string.Concat(new string[]
+				{
+					entry,
+					StringTable.ad(-836589988),
+					e.Message,
+					StringTable.ad(-836590044),
+					e.StackTrace
+				});
+			}
+			// Errors always go to the exception log, whether or not Log is enabled.
+			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836587554), Settings.Default.FicLogEx, text);
+		}
+	}
+}

@@ -21,4 +21,13 @@ internal static partial class StringTable
 	/// entries.
 	/// </summary>
 	private static readonly Dictionary<int, string> cache = new Dictionary<int, string>(86);
+
+	/// <summary>
+	/// The strings behind these ids are hidden and their data is not in this source, so every
+	/// call fails.
+	/// </summary>
+	internal static string ad(int id)
+	{
+		throw new System.NotSupportedException("StringTable.ad(" + id + ")");
+	}
 }

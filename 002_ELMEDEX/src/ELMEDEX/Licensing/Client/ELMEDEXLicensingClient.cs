@@ -332,9 +332,12 @@ namespace ELMEDEX.Licensing.Client
 		/// </summary>
 		public bool ExecuteLicenseOperation(int Ope, IntPtr Struct)
 		{
-			// Every call starts from L_OK, so lastError reflects only what happened during this
-			// call.
-			this.lastError = ELMEDEXLicensingClient.ResultCode.L_OK;
+			// Every call but GETLASTERROR starts from L_OK, so lastError reflects only what happened
+			// during the last other call, and GETLASTERROR reports it.
+			if (Ope != (int)ELMEDEXLicensingClient.Operation.GETLASTERROR)
+			{
+				this.lastError = ELMEDEXLicensingClient.ResultCode.L_OK;
+			}
 			ELMEDEXLicensingClient.Operation operation = (ELMEDEXLicensingClient.Operation)Ope;
 			switch (operation)
 			{

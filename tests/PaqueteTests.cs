@@ -151,6 +151,30 @@ namespace Tests
         }
 
         [Fact]
+        public void P2_AsesorVariantAndARegistrationThatCannotStart()
+        {
+            string paquete = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(paquete, "STASTART"));
+            File.WriteAllText(Path.Combine(paquete, "STASTART", "STASTART.EXE"), "menu");
+            string regasm = Path.Combine(paquete, "Archivos", "REGASM.EXE");
+            File.Move(regasm, regasm + ".aparte");
+            string[] lista;
+            try
+            {
+                string directorio = Carpeta("MENU-CON.EXE", "NS", "CON.BMP");
+                Directory.CreateDirectory(Path.Combine(directorio, "CD"));
+                lista = (string[])Ejecutar(directorio).GetData("lista");
+                Assert.Equal("menu", File.ReadAllText(Path.Combine(directorio, "COWMENU.EXE")));
+            }
+            finally
+            {
+                File.Move(regasm + ".aparte", regasm);
+            }
+            Assert.Equal("- Registrando componentes... ERROR: No pudo completarse.", lista[lista.Length - 5]);
+            Assert.Equal("Fin del proceso de actualización.", lista[lista.Length - 2]);
+        }
+
+        [Fact]
         public void P3_SalirEndsTheProgram()
         {
             // ExecuteAssembly returns only once Program.Main's message loop has ended.

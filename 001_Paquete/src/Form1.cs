@@ -168,8 +168,7 @@ namespace Paquete
                 }
 
                 // The product code is read from the fifth line only when there are at least five
-                // lines. A code not listed below is returned unchanged, because aplicacion is then
-                // no longer empty and the fallback and the throw are skipped.
+                // lines. A code not listed below is an unknown application.
                 if (fichero.Length > 4)
                 {
                     aplicacion = fichero[4];
@@ -198,6 +197,7 @@ namespace Paquete
                     else if (aplicacion == "A3TAR") { return app_a3costes; }
                     else if (aplicacion == app_a3pre) { return app_a3pre; }
                     else if (aplicacion == app_a3man) { return app_a3man; }
+                    else if (aplicacion != "") { throw new Exception("Aplicación desconocida."); }
                 }
 
                 // Fallback for configurations without a fifth line or with an empty one: the
@@ -359,6 +359,7 @@ namespace Paquete
                     #region <Msbuild>
 
                     Process msbuild = new Process();
+                    bool iniciado = false;
 
                     msbuild.StartInfo.FileName = directorio + @"\REGASM.EXE";
                     msbuild.StartInfo.UseShellExecute = true; // true elevado, false normal
@@ -372,21 +373,20 @@ namespace Paquete
                         // The runas verb takes effect only because UseShellExecute is true.
                         // Declining the elevation prompt makes Start throw.
                         msbuild.StartInfo.Verb = "runas";
-                        msbuild.Start();
+                        iniciado = msbuild.Start();
                         mensaje += " Completado.";
                         ActualizarUltimoLista(mensaje);
                     }
                     catch (Exception ex)
                     {
-                        msbuild.Start();
                         mensaje += " ERROR: No pudo completarse.";
                         ActualizarUltimoLista(mensaje);
                         AñadirLista(ex.Message);
                     }
 
-                    // Waits for the registration to finish before the closing lines are added. The
-                    // UI thread is blocked meanwhile.
-                    if (!msbuild.HasExited)
+                    // Waits for the registration, when it started, to finish before the closing lines
+                    // are added. The UI thread is blocked meanwhile.
+                    if (iniciado && !msbuild.HasExited)
                     {
                         msbuild.WaitForExit();
                     }
@@ -416,7 +416,7 @@ namespace Paquete
         {
             if (aplicacion == app_a3agenda) { return "AGEMENU.EXE"; }
             else if (aplicacion == app_a3asesor) { return "ASEMENU.EXE"; }
-            else if (aplicacion == app_a3con) { return "COWMENU.EXE"; }
+            else if (aplicacion == app_a3con || aplicacion == app_a3con_asesor) { return "COWMENU.EXE"; }
             else if (aplicacion == app_a3eco) { return "ECOMENU.EXE"; }
             else if (aplicacion == app_a3ges) { return "GESMENU.EXE"; }
             else if (aplicacion == app_a3her) { return "HERMENU.EXE"; }

@@ -136,7 +136,7 @@ namespace MiteNia
 				  int hkResult = 0;
 				  try
 				  {
-					  uint lRegResult = RegOpenKeyEx(RegHive.HKEY_LOCAL_MACHINE, inKeyName, 0, 1 | (int)in32or64key, out hkResult);
+					  uint lRegResult = RegOpenKeyEx(inHive, inKeyName, 0, 1 | (int)in32or64key, out hkResult);
 
 					  if (lRegResult != 0)
 					  {
@@ -457,9 +457,9 @@ namespace MiteNia
 					  DateTime now = DateTime.Now;
 
 
-					  String newmsg = String.Format("{0}-{1}-{2}-{3}:{4}:{5}:{6}-" + Titulo + "    -" + entry, new Object[]
+					  String newmsg = String.Format("{0}-{1}-{2}-{3}:{4}:{5}:{6}-{7}    -{8}", new Object[]
 			{
-                now.Day,now.Month,now.Year, now.Hour, now.Minute, now.Second, now.Millisecond
+                now.Day,now.Month,now.Year, now.Hour, now.Minute, now.Second, now.Millisecond, Titulo, entry
 			});
 
 					  Console.WriteLine(newmsg);
@@ -619,8 +619,8 @@ namespace MiteNia
 				System.Diagnostics.Process P = new System.Diagnostics.Process();
 				P.StartInfo.FileName=Documento;
 				P.StartInfo.UseShellExecute=true;
-				P.Start();
-				P.WaitForExit();
+				if (P.Start()) P.WaitForExit();
+				P.Dispose();
 				return true;
 			}
 			catch{}

@@ -155,9 +155,12 @@ namespace Tests
         {
             string paquete = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(paquete, "STASTART"));
+            Directory.CreateDirectory(Path.Combine(paquete, "Archivos", "CD"));
             File.WriteAllText(Path.Combine(paquete, "STASTART", "STASTART.EXE"), "menu");
+            // The package without its REGASM.EXE: starting the registration fails.
             string regasm = Path.Combine(paquete, "Archivos", "REGASM.EXE");
-            File.Move(regasm, regasm + ".aparte");
+            string aparte = Path.Combine(paquete, "REGASM.EXE.aparte");
+            File.Move(regasm, aparte);
             string[] lista;
             try
             {
@@ -168,7 +171,7 @@ namespace Tests
             }
             finally
             {
-                File.Move(regasm + ".aparte", regasm);
+                File.Move(aparte, regasm);
             }
             Assert.Equal("- Registrando componentes... ERROR: No pudo completarse.", lista[lista.Length - 5]);
             Assert.Equal("Fin del proceso de actualización.", lista[lista.Length - 2]);

@@ -14,7 +14,7 @@ namespace ELMEDEX.Licensing.Client
 	{
 		private bool loggedIn;
 
-		private ELMEDEXLicensingClient.ResultCode lastError;
+		private ResultCode lastError;
 
 		private string clientName;
 
@@ -118,7 +118,7 @@ namespace ELMEDEX.Licensing.Client
 			// Without a successful OPEN this returns false with port 0 and L_LoginError.
 			if (!this.loggedIn)
 			{
-				this.lastError = ELMEDEXLicensingClient.ResultCode.L_LoginError;
+				this.lastError = ResultCode.L_LoginError;
 				iPuerto = 0;
 				sServidor = StringTable.ad(-836590880);
 				return false;
@@ -145,7 +145,7 @@ namespace ELMEDEX.Licensing.Client
 				else
 				{
 					this.LogC(StringTable.ad(-836590964) + value);
-					this.lastError = ELMEDEXLicensingClient.ResultCode.LErrorFormato;
+					this.lastError = ResultCode.LErrorFormato;
 					iPuerto = 0;
 					sServidor = StringTable.ad(-836590880);
 					result = false;
@@ -154,7 +154,7 @@ namespace ELMEDEX.Licensing.Client
 			catch (Exception sException)
 			{
 				this.LogError(StringTable.ad(-836590980), sException);
-				this.lastError = ELMEDEXLicensingClient.ResultCode.LException;
+				this.lastError = ResultCode.LException;
 				iPuerto = 0;
 				sServidor = StringTable.ad(-836590880);
 				result = false;
@@ -166,7 +166,7 @@ namespace ELMEDEX.Licensing.Client
 		{
 			if (!this.loggedIn)
 			{
-				this.lastError = ELMEDEXLicensingClient.ResultCode.L_LoginError;
+				this.lastError = ResultCode.L_LoginError;
 				return string.Empty;
 			}
 			this.LogC(string.Format(StringTable.ad(-836591027), this.clientName, sLicencia));
@@ -180,7 +180,7 @@ namespace ELMEDEX.Licensing.Client
 			catch (Exception sException)
 			{
 				this.LogError(StringTable.ad(-836591087), sException);
-				this.lastError = ELMEDEXLicensingClient.ResultCode.LException;
+				this.lastError = ResultCode.LException;
 				result = string.Empty;
 			}
 			return result;
@@ -207,7 +207,7 @@ namespace ELMEDEX.Licensing.Client
 			}
 			if (!this.loggedIn)
 			{
-				this.lastError = ELMEDEXLicensingClient.ResultCode.L_LoginError;
+				this.lastError = ResultCode.L_LoginError;
 			}
 			return this.loggedIn;
 		}
@@ -236,7 +236,7 @@ namespace ELMEDEX.Licensing.Client
 				{
 					// When the server refuses, its own error code is cast straight into
 					// ResultCode, so both sides must keep the same numbering.
-					this.lastError = (ELMEDEXLicensingClient.ResultCode)this.GetLicensingService().GetLastError();
+					this.lastError = (ResultCode)this.GetLicensingService().GetLastError();
 					this.LogC(string.Format(StringTable.ad(-836591265), this.lastError.ToString()));
 					result = false;
 				}
@@ -244,7 +244,7 @@ namespace ELMEDEX.Licensing.Client
 			catch (Exception sException)
 			{
 				this.LogError(StringTable.ad(-836591304), sException);
-				this.lastError = ELMEDEXLicensingClient.ResultCode.LNoAddUser;
+				this.lastError = ResultCode.LNoAddUser;
 				result = false;
 			}
 			return result;
@@ -270,7 +270,7 @@ namespace ELMEDEX.Licensing.Client
 				}
 				else
 				{
-					this.lastError = (ELMEDEXLicensingClient.ResultCode)this.GetLicensingService().GetLastError();
+					this.lastError = (ResultCode)this.GetLicensingService().GetLastError();
 					this.LogC(string.Format(StringTable.ad(-836591456), this.lastError.ToString()));
 					result = false;
 				}
@@ -278,7 +278,7 @@ namespace ELMEDEX.Licensing.Client
 			catch (Exception sException)
 			{
 				this.LogError(StringTable.ad(-836591460), sException);
-				this.lastError = ELMEDEXLicensingClient.ResultCode.LNoDelUser;
+				this.lastError = ResultCode.LNoDelUser;
 				result = false;
 			}
 			return result;
@@ -320,7 +320,7 @@ namespace ELMEDEX.Licensing.Client
 			}
 			if (!result)
 			{
-				this.lastError = ELMEDEXLicensingClient.ResultCode.LServerNotFound;
+				this.lastError = ResultCode.LServerNotFound;
 			}
 			return result;
 		}
@@ -334,25 +334,25 @@ namespace ELMEDEX.Licensing.Client
 		{
 			// Every call but GETLASTERROR starts from L_OK, so lastError reflects only what happened
 			// during the last other call, and GETLASTERROR reports it.
-			if (Ope != (int)ELMEDEXLicensingClient.Operation.GETLASTERROR)
+			if (Ope != (int)Operation.GETLASTERROR)
 			{
-				this.lastError = ELMEDEXLicensingClient.ResultCode.L_OK;
+				this.lastError = ResultCode.L_OK;
 			}
-			ELMEDEXLicensingClient.Operation operation = (ELMEDEXLicensingClient.Operation)Ope;
+			Operation operation = (Operation)Ope;
 			switch (operation)
 			{
-			case ELMEDEXLicensingClient.Operation.OPEN:
+			case Operation.OPEN:
 			{
-				ELMEDEXLicensingClient.LoginRequest structure = (ELMEDEXLicensingClient.LoginRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.LoginRequest));
+				LoginRequest structure = (LoginRequest)Marshal.PtrToStructure(Struct, typeof(LoginRequest));
 				return this.Login(structure.clientNameValue, structure.encryptedUser, structure.encryptedPassword);
 			}
-			case ELMEDEXLicensingClient.Operation.GETVERSION:
+			case Operation.GETVERSION:
 			{
-				ELMEDEXLicensingClient.VersionRequest structure2 = (ELMEDEXLicensingClient.VersionRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.VersionRequest));
+				VersionRequest structure2 = (VersionRequest)Marshal.PtrToStructure(Struct, typeof(VersionRequest));
 				structure2.version = this.GetVersion(structure2.clientNameQuery);
 				if (structure2.version.Length == 0)
 				{
-					this.lastError = ELMEDEXLicensingClient.ResultCode.LVersionError;
+					this.lastError = ResultCode.LVersionError;
 					return false;
 				}
 				// Written back only on success. An empty version leaves the caller's block
@@ -360,9 +360,9 @@ namespace ELMEDEX.Licensing.Client
 				Marshal.StructureToPtr(structure2, Struct, false);
 				return true;
 			}
-			case ELMEDEXLicensingClient.Operation.GETLICENSE:
+			case Operation.GETLICENSE:
 			{
-				ELMEDEXLicensingClient.LicenseRequest structure3 = (ELMEDEXLicensingClient.LicenseRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.LicenseRequest));
+				LicenseRequest structure3 = (LicenseRequest)Marshal.PtrToStructure(Struct, typeof(LicenseRequest));
 				// The server name lands in licenseData and the port in licenseDays. The struct is
 				// written back even when the lookup fails, and then holds port 0 and the fallback
 				// server string.
@@ -370,28 +370,28 @@ namespace ELMEDEX.Licensing.Client
 				Marshal.StructureToPtr(structure3, Struct, false);
 				break;
 			}
-			case ELMEDEXLicensingClient.Operation.GETLASTERROR:
+			case Operation.GETLASTERROR:
 			{
-				ELMEDEXLicensingClient.ResultResponse structure4 = (ELMEDEXLicensingClient.ResultResponse)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.ResultResponse));
+				ResultResponse structure4 = (ResultResponse)Marshal.PtrToStructure(Struct, typeof(ResultResponse));
 				structure4.ResultCode = (int)this.lastError;
 				Marshal.StructureToPtr(structure4, Struct, false);
 				break;
 			}
-			case ELMEDEXLicensingClient.Operation.ADDUSER:
+			case Operation.ADDUSER:
 			// BUSY is handled exactly like ADDUSER and takes a seat for the current user.
-			case ELMEDEXLicensingClient.Operation.BUSY:
+			case Operation.BUSY:
 			{
-				ELMEDEXLicensingClient.UserRequest structure5 = (ELMEDEXLicensingClient.UserRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.UserRequest));
+				UserRequest structure5 = (UserRequest)Marshal.PtrToStructure(Struct, typeof(UserRequest));
 				return this.AddUser(structure5.userName);
 			}
-			case ELMEDEXLicensingClient.Operation.DELUSER:
+			case Operation.DELUSER:
 			{
-				ELMEDEXLicensingClient.UserRequest structure6 = (ELMEDEXLicensingClient.UserRequest)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.UserRequest));
+				UserRequest structure6 = (UserRequest)Marshal.PtrToStructure(Struct, typeof(UserRequest));
 				return this.DelUser(structure6.userName);
 			}
-			case ELMEDEXLicensingClient.Operation.TEST:
+			case Operation.TEST:
 			{
-				ELMEDEXLicensingClient.ServerEndpoint structure7 = (ELMEDEXLicensingClient.ServerEndpoint)Marshal.PtrToStructure(Struct, typeof(ELMEDEXLicensingClient.ServerEndpoint));
+				ServerEndpoint structure7 = (ServerEndpoint)Marshal.PtrToStructure(Struct, typeof(ServerEndpoint));
 				this.host = structure7.Host;
 				this.port = structure7.Port;
 				bool result = this.TestServer();
@@ -405,7 +405,7 @@ namespace ELMEDEX.Licensing.Client
 				return result;
 			}
 			default:
-				this.lastError = ELMEDEXLicensingClient.ResultCode.LOperationNotFound;
+				this.lastError = ResultCode.LOperationNotFound;
 				return false;
 			}
 			return true;

@@ -67,11 +67,11 @@ namespace ELMEDEX.Licensing.Client
 
 		private struct LoginRequest
 		{
-			public string clientNameValue;
+			public string clientName;
 
-			public string encryptedUser;
+			public string user;
 
-			public string encryptedPassword;
+			public string password;
 		}
 
 		private struct ServerEndpoint
@@ -85,7 +85,7 @@ namespace ELMEDEX.Licensing.Client
 
 		private struct VersionRequest
 		{
-			public string clientNameQuery;
+			public string license;
 
 			public string version;
 		}
@@ -97,16 +97,16 @@ namespace ELMEDEX.Licensing.Client
 
 		private struct LicenseRequest
 		{
-			public string clientNameLicense;
+			public string license;
 
-			public string licenseData;
+			public string server;
 
-			public int licenseDays;
+			public int port;
 		}
 
 		private struct UserRequest
 		{
-			public string userName;
+			public string license;
 		}
 
 		public ELMEDEXLicensingClient()
@@ -343,65 +343,64 @@ namespace ELMEDEX.Licensing.Client
 			{
 			case Operation.OPEN:
 			{
-				LoginRequest structure = (LoginRequest)Marshal.PtrToStructure(Struct, typeof(LoginRequest));
-				return this.Login(structure.clientNameValue, structure.encryptedUser, structure.encryptedPassword);
+				LoginRequest loginRequest = (LoginRequest)Marshal.PtrToStructure(Struct, typeof(LoginRequest));
+				return this.Login(loginRequest.clientName, loginRequest.user, loginRequest.password);
 			}
 			case Operation.GETVERSION:
 			{
-				VersionRequest structure2 = (VersionRequest)Marshal.PtrToStructure(Struct, typeof(VersionRequest));
-				structure2.version = this.GetVersion(structure2.clientNameQuery);
-				if (structure2.version.Length == 0)
+				VersionRequest versionRequest = (VersionRequest)Marshal.PtrToStructure(Struct, typeof(VersionRequest));
+				versionRequest.version = this.GetVersion(versionRequest.license);
+				if (versionRequest.version.Length == 0)
 				{
 					this.lastError = ResultCode.LVersionError;
 					return false;
 				}
 				// Written back only on success. An empty version leaves the caller's block
 				// untouched.
-				Marshal.StructureToPtr(structure2, Struct, false);
+				Marshal.StructureToPtr(versionRequest, Struct, false);
 				return true;
 			}
 			case Operation.GETLICENSE:
 			{
-				LicenseRequest structure3 = (LicenseRequest)Marshal.PtrToStructure(Struct, typeof(LicenseRequest));
-				// The server name lands in licenseData and the port in licenseDays. The struct is
-				// written back even when the lookup fails, and then holds port 0 and the fallback
-				// server string.
-				this.GetLicenseServer(structure3.clientNameLicense, out structure3.licenseData, out structure3.licenseDays);
-				Marshal.StructureToPtr(structure3, Struct, false);
+				LicenseRequest licenseRequest = (LicenseRequest)Marshal.PtrToStructure(Struct, typeof(LicenseRequest));
+				// The struct is written back even when the lookup fails, and then holds port 0 and
+				// the fallback server string.
+				this.GetLicenseServer(licenseRequest.license, out licenseRequest.server, out licenseRequest.port);
+				Marshal.StructureToPtr(licenseRequest, Struct, false);
 				break;
 			}
 			case Operation.GETLASTERROR:
 			{
-				ResultResponse structure4 = (ResultResponse)Marshal.PtrToStructure(Struct, typeof(ResultResponse));
-				structure4.ResultCode = (int)this.lastError;
-				Marshal.StructureToPtr(structure4, Struct, false);
+				ResultResponse resultResponse = (ResultResponse)Marshal.PtrToStructure(Struct, typeof(ResultResponse));
+				resultResponse.ResultCode = (int)this.lastError;
+				Marshal.StructureToPtr(resultResponse, Struct, false);
 				break;
 			}
 			case Operation.ADDUSER:
 			// BUSY is handled exactly like ADDUSER and takes a seat for the current user.
 			case Operation.BUSY:
 			{
-				UserRequest structure5 = (UserRequest)Marshal.PtrToStructure(Struct, typeof(UserRequest));
-				return this.AddUser(structure5.userName);
+				UserRequest userRequest = (UserRequest)Marshal.PtrToStructure(Struct, typeof(UserRequest));
+				return this.AddUser(userRequest.license);
 			}
 			case Operation.DELUSER:
 			{
-				UserRequest structure6 = (UserRequest)Marshal.PtrToStructure(Struct, typeof(UserRequest));
-				return this.DelUser(structure6.userName);
+				UserRequest userRequest = (UserRequest)Marshal.PtrToStructure(Struct, typeof(UserRequest));
+				return this.DelUser(userRequest.license);
 			}
 			case Operation.TEST:
 			{
-				ServerEndpoint structure7 = (ServerEndpoint)Marshal.PtrToStructure(Struct, typeof(ServerEndpoint));
-				this.host = structure7.Host;
-				this.port = structure7.Port;
+				ServerEndpoint endpoint = (ServerEndpoint)Marshal.PtrToStructure(Struct, typeof(ServerEndpoint));
+				this.host = endpoint.Host;
+				this.port = endpoint.Port;
 				bool result = this.TestServer();
 				if (result)
 				{
-					structure7.Revision = this.revision;
+					endpoint.Revision = this.revision;
 				}
 				// Written back whatever the outcome, but Revision changes only when the test
 				// succeeds.
-				Marshal.StructureToPtr(structure7, Struct, false);
+				Marshal.StructureToPtr(endpoint, Struct, false);
 				return result;
 			}
 			default:

@@ -227,8 +227,7 @@ namespace ELMEDEX.Licensing.Client
 				string userName = Environment.UserDomainName + StringTable.ad(-836591231) + Environment.UserName;
 				string machineName = Environment.MachineName;
 				this.LogC(string.Format(StringTable.ad(-836591223), userName, machineName, sLicencia.ToString()));
-				bool flag = this.GetLicensingService().AddUser(this.clientName, sLicencia, userName, machineName);
-				if (flag)
+				if (this.GetLicensingService().AddUser(this.clientName, sLicencia, userName, machineName))
 				{
 					result = true;
 				}
@@ -263,8 +262,7 @@ namespace ELMEDEX.Licensing.Client
 				string userName = Environment.UserDomainName + StringTable.ad(-836591231) + Environment.UserName;
 				string machineName = Environment.MachineName;
 				this.LogC(string.Format(StringTable.ad(-836591334), userName, machineName, sLicencia.ToString()));
-				bool flag = this.GetLicensingService().DelUser(this.clientName, sLicencia, userName, machineName);
-				if (flag)
+				if (this.GetLicensingService().DelUser(this.clientName, sLicencia, userName, machineName))
 				{
 					result = true;
 				}
@@ -412,21 +410,21 @@ namespace ELMEDEX.Licensing.Client
 
 		private IWKELicensing GetLicensingService()
 		{
-			string text = StringTable.ad(-836587549);
+			string url = StringTable.ad(-836587549);
 			// Either of these two host values is replaced by this machine's name.
 			if (this.host == StringTable.ad(-836587530) || this.host == StringTable.ad(-836590835))
 			{
-				text += Environment.MachineName;
+				url += Environment.MachineName;
 			}
 			else
 			{
-				text += this.host;
+				url += this.host;
 			}
-			text = text + StringTable.ad(-836590261) + this.port.ToString();
-			text += StringTable.ad(-836587522);
+			url = url + StringTable.ad(-836590261) + this.port.ToString();
+			url += StringTable.ad(-836587522);
 			// Activator.GetObject only builds a remoting proxy. Nothing is contacted until a
 			// method is called, so connection failures surface in the callers' catch blocks.
-			return (IWKELicensing)Activator.GetObject(typeof(IWKELicensing), text);
+			return (IWKELicensing)Activator.GetObject(typeof(IWKELicensing), url);
 		}
 
 		public void LogC(string entry)

@@ -29,31 +29,30 @@ namespace ELMEDEX.Licensing.Client.Properties
 			StringBuilder stringBuilder = new StringBuilder();
 			stringBuilder.Append(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData));
 			stringBuilder.Append(StringTable.ad(-836589617));
-			string text = stringBuilder.ToString();
-			this.FLog = text.Replace(StringTable.ad(-836589661), StringTable.ad(-836589644));
-			this.FLogEx = text.Replace(StringTable.ad(-836589639), StringTable.ad(-836589674));
-			if (!File.Exists(text))
+			string ficConfiguracion = stringBuilder.ToString();
+			this.FLog = ficConfiguracion.Replace(StringTable.ad(-836589661), StringTable.ad(-836589644));
+			this.FLogEx = ficConfiguracion.Replace(StringTable.ad(-836589639), StringTable.ad(-836589674));
+			if (!File.Exists(ficConfiguracion))
 			{
 				return;
 			}
-			DataSet dataSet = MiteNia.ELMEDEXCommonLibrary.Xml2DS(text);
+			DataSet dataSet = MiteNia.ELMEDEXCommonLibrary.Xml2DS(ficConfiguracion);
 			try
 			{
 				try
 				{
 					this.LogC(StringTable.ad(-836589717));
-					string text2 = dataSet.Tables[StringTable.ad(-836589749)].Rows[0][StringTable.ad(-836589599)].ToString();
-					this.Log = (text2 == StringTable.ad(-836589788));
+					string valorLog = dataSet.Tables[StringTable.ad(-836589749)].Rows[0][StringTable.ad(-836589599)].ToString();
+					this.Log = (valorLog == StringTable.ad(-836589788));
 					if (this.Log)
 					{
 						this.FicLog = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringTable.ad(-836589783) + dataSet.Tables[StringTable.ad(-836589749)].Rows[0][StringTable.ad(-836589589)].ToString();
 					}
 					this.LogC(string.Format(StringTable.ad(-836589763), this.Log, this.FicLog));
 				}
-				catch (Exception e2)
+				catch (Exception ex)
 				{
-					string text3 = StringTable.ad(-836589802) + text;
-					this.LogError(text3, e2);
+					this.LogError(StringTable.ad(-836589802) + ficConfiguracion, ex);
 				}
 				try
 				{
@@ -61,25 +60,23 @@ namespace ELMEDEX.Licensing.Client.Properties
 					this.FicLogEx = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + StringTable.ad(-836589783) + dataSet.Tables[StringTable.ad(-836589749)].Rows[0][StringTable.ad(-836589570)].ToString();
 					this.LogC(string.Format(StringTable.ad(-836589897), this.FicLogEx));
 				}
-				catch (Exception e3)
+				catch (Exception ex)
 				{
-					string text4 = StringTable.ad(-836589940) + text;
-					this.LogError(text4, e3);
+					this.LogError(StringTable.ad(-836589940) + ficConfiguracion, ex);
 				}
 			}
-			catch (Exception e4)
+			catch (Exception ex)
 			{
-				string text5 = StringTable.ad(-836589966) + text;
-				this.LogError(text5, e4);
+				this.LogError(StringTable.ad(-836589966) + ficConfiguracion, ex);
 			}
 		}
 
 		private void LogError(string text, Exception e)
 		{
-			string text2 = text;
+			string mensaje = text;
 			if (e != null)
 			{
-				text2 = string.Concat(new string[]
+				mensaje = string.Concat(new string[]
 				{
 					text,
 					StringTable.ad(-836589988),
@@ -88,13 +85,12 @@ namespace ELMEDEX.Licensing.Client.Properties
 					e.StackTrace
 				});
 			}
-			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836590026), this.FLogEx, text2);
+			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836590026), this.FLogEx, mensaje);
 		}
 
 		private void LogC(string text)
 		{
-			string eLog = text;
-			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836590026), this.FLog, eLog);
+			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836590026), this.FLog, text);
 		}
 
 		private static Settings defaultInstance = (Settings)SettingsBase.Synchronized(new Settings());

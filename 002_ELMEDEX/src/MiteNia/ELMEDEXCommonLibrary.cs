@@ -136,7 +136,7 @@ namespace MiteNia
 				  int hkResult = 0;
 				  try
 				  {
-					  uint lRegResult = RegOpenKeyEx(inHive, inKeyName, 0, 1 | (int)in32or64key, out hkResult);
+					  uint lRegResult = RegOpenKeyEx(inHive, inKeyName, 0, (int)RegSAM.QueryValue | (int)in32or64key, out hkResult);
 
 					  if (lRegResult != 0)
 					  {
@@ -228,7 +228,6 @@ namespace MiteNia
 				  try
 				  {
 					  string ret = string.Empty;
-					  string Name = string.Empty;
 					  // Creo el objeto de gestión
 					  ManagementClass fraccesoDatos = new ManagementClass("Win32_ComputerSystem");
 					  // Creo el objeto de recogida de datos
@@ -297,8 +296,7 @@ namespace MiteNia
 			  {
 				  string identificador = string.Empty;
 				  string ambito = StringTable.ad(-836590551);
-				  string consulta = string.Empty;
-				  consulta = string.Format(StringTable.ad(-836590588), (object)System.Environment.MachineName);
+				  string consulta = string.Format(StringTable.ad(-836590588), System.Environment.MachineName);
 				  using (ManagementObjectSearcher buscador = new ManagementObjectSearcher(ambito, consulta))
 				  {
 					  foreach (ManagementBaseObject objeto in buscador.Get())

@@ -356,24 +356,24 @@ namespace Paquete
                     fichero_destino = pathA3Shared + @"\" + fichero;
                     File.Copy(fichero_origen, fichero_destino, true);
 
-                    #region <Msbuild>
+                    #region <Regasm>
 
-                    Process msbuild = new Process();
+                    Process regasm = new Process();
                     bool iniciado = false;
 
-                    msbuild.StartInfo.FileName = directorio + @"\REGASM.EXE";
-                    msbuild.StartInfo.UseShellExecute = true; // true elevado, false normal
-                    msbuild.StartInfo.WorkingDirectory = directorio;
+                    regasm.StartInfo.FileName = directorio + @"\REGASM.EXE";
+                    regasm.StartInfo.UseShellExecute = true; // true elevado, false normal
+                    regasm.StartInfo.WorkingDirectory = directorio;
                     // /codebase records the file path, so the registration points to the copy in
                     // A3Shared.
-                    msbuild.StartInfo.Arguments = "\"" + fichero_destino + "\" /codebase /nologo /silent";
-                    msbuild.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                    regasm.StartInfo.Arguments = "\"" + fichero_destino + "\" /codebase /nologo /silent";
+                    regasm.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     try
                     {
                         // The runas verb takes effect only because UseShellExecute is true.
                         // Declining the elevation prompt makes Start throw.
-                        msbuild.StartInfo.Verb = "runas";
-                        iniciado = msbuild.Start();
+                        regasm.StartInfo.Verb = "runas";
+                        iniciado = regasm.Start();
                         mensaje += " Completado.";
                         ActualizarUltimoLista(mensaje);
                     }
@@ -386,15 +386,15 @@ namespace Paquete
 
                     // Waits for the registration, when it started, to finish before the closing lines
                     // are added. The UI thread is blocked meanwhile.
-                    if (iniciado && !msbuild.HasExited)
+                    if (iniciado && !regasm.HasExited)
                     {
-                        msbuild.WaitForExit();
+                        regasm.WaitForExit();
                     }
 
                     #endregion
 
-                    msbuild.Close();
-                    msbuild.Dispose();
+                    regasm.Close();
+                    regasm.Dispose();
                 }
 
                 AñadirLista("");

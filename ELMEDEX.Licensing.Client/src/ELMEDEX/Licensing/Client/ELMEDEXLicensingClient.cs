@@ -127,24 +127,24 @@ namespace ELMEDEX.Licensing.Client
 			bool result;
 			try
 			{
-				string value = this.GetLicensingService().GetValue(this.clientName, sLicencia);
+				string reply = this.GetLicensingService().GetValue(this.clientName, sLicencia);
 				// A reply is valid only as exactly two fields. For example, "srv01;8085" gives
 				// sServidor "srv01" and iPuerto 8085. If Convert.ToInt32 throws on the port, the
 				// catch below turns it into LException.
-				string[] array = value.Split(new char[]
+				string[] fields = reply.Split(new char[]
 				{
 					';'
 				});
-				if (array.GetLength(0) == 2)
+				if (fields.GetLength(0) == 2)
 				{
-					sServidor = array[0];
-					iPuerto = Convert.ToInt32(array[1]);
+					sServidor = fields[0];
+					iPuerto = Convert.ToInt32(fields[1]);
 					this.LogC(string.Format(StringTable.ad(-836590939), sServidor.ToString(), iPuerto.ToString()));
 					result = true;
 				}
 				else
 				{
-					this.LogC(StringTable.ad(-836590964) + value);
+					this.LogC(StringTable.ad(-836590964) + reply);
 					this.lastError = ResultCode.LErrorFormato;
 					iPuerto = 0;
 					sServidor = StringTable.ad(-836590880);
@@ -290,16 +290,16 @@ namespace ELMEDEX.Licensing.Client
 			try
 			{
 				this.LogC(StringTable.ad(-836591518));
-				string str = this.GetLicensingService().Test();
-				string[] array = str.Split(new char[]
+				string reply = this.GetLicensingService().Test();
+				string[] fields = reply.Split(new char[]
 				{
 					';'
 				});
 				// The reply is split on ';'. Only the first field is compared, and the second is
 				// parsed as the revision only on a match.
-				if (array[0] == StringTable.ad(-836591545))
+				if (fields[0] == StringTable.ad(-836591545))
 				{
-					this.revision = Convert.ToInt32(array[1]);
+					this.revision = Convert.ToInt32(fields[1]);
 					result = true;
 					this.LogC(StringTable.ad(-836591536));
 				}

@@ -438,10 +438,10 @@ namespace ELMEDEX.Licensing.Client
 
 		private void LogError(string entry, Exception e)
 		{
-			string text = entry;
+			string mensaje = entry;
 			if (e != null)
 			{
-				text = string.Concat(new string[]
+				mensaje = string.Concat(new string[]
 				{
 					entry,
 					StringTable.ad(-836589988),
@@ -451,7 +451,7 @@ namespace ELMEDEX.Licensing.Client
 				});
 			}
 			// Errors always go to the exception log, whether or not Log is enabled.
-			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836587554), Settings.Default.FicLogEx, text);
+			MiteNia.ELMEDEXCommonLibrary.Log(StringTable.ad(-836587554), Settings.Default.FicLogEx, mensaje);
 		}
 	}
 }
